@@ -260,7 +260,7 @@ public class UIController : MonoBehaviour, IUI
     {
 		animatorTransitionEffect.Rebind();
         animatorTransitionEffect.Play(!type ? "TransitionOut" : "TransitionIn");
-        SoundController.Instance.PlaySceneSound(!type ? SoundController.SceneSounds.Quit : SoundController.SceneSounds.Start);
+        SoundController.Instance.PlaySceneSound(!type ? SoundController.SceneSounds.SceneOut : SoundController.SceneSounds.SceneIn);
 	}
 	
 	public void UpdateAnimatorsMenuUI()
@@ -578,6 +578,7 @@ public class UIController : MonoBehaviour, IUI
 	
 	public void OnClickRemoveAds()
 	{
+		Store.Purchases.Buy("noads", (bool paid) => { if(paid) GamePreferences.Instance.NoAds = 1; });
 	}
 	
 	public void OnClickRestart()
