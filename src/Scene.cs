@@ -103,6 +103,7 @@ public static class Scene
         }
 
         CompassController compass = Add<CompassController>("Compass");
+        compass.gameObject.tag = "Compass";
         compass.transform.position = new Vector3(0, 4, 0);
         compass.gameObject.AddComponent<SpriteRenderer>();
         compass.gameObject.AddComponent<Animator>();

@@ -440,16 +440,21 @@ namespace UnityEngine
         public bool isPlaying { get; private set; }
         private bool paused;
 
+        // The host's part: what the source was last asked to play
+        public AudioClip lastPlayed { get; private set; }
+
         public void Play()
         {
             isPlaying = true;
             paused = false;
+            lastPlayed = clip;
         }
 
         // A one-shot plays on until the source is paused or stopped
         public void PlayOneShot(AudioClip clip, float volumeScale)
         {
             Play();
+            lastPlayed = clip;
         }
 
         public void Pause()
