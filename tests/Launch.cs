@@ -14,8 +14,9 @@ public sealed class Launch : IDisposable
     private readonly TextWriter console = Console.Out;
     private readonly StringWriter output = new StringWriter();
 
-    public Launch(bool keepPreferences = false, string lang = "en_US.UTF-8")
+    public Launch(bool keepPreferences = false, string lang = "en_US.UTF-8", int seed = 1)
     {
+        Environment.SetEnvironmentVariable("OLEBUNNY_SEED", seed.ToString());
         if (!keepPreferences) File.Delete(Prefs);
         Environment.SetEnvironmentVariable("OLEBUNNY_PREFS", Prefs);
         Environment.SetEnvironmentVariable("LANG", lang);
@@ -62,10 +63,10 @@ public sealed class Launch : IDisposable
         Run("wait 4.5");
     }
 
-    // Carrots until the power-up of that type is the next one, then it is used
+    // Carrots until the power-up of that type is the next one, then it is used (none is gathered underground)
     public void PowerUp(int type)
     {
-        for (int i = 0; i < 20; i++)
+        for (int i = 0; i < 40; i++)
         {
             Sprite next = UIController.Instance.powerUpButton.GetComponent<UnityEngine.UI.Image>().sprite;
             if (next == UIController.Instance.powerUpSprites[type])
