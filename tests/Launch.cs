@@ -76,8 +76,8 @@ public sealed class Launch : IDisposable
             }
             if (next == UIController.Instance.powerUpSprites[0])
             {
-                Ahead(GameController.Instance.Carrots[0], 1);
-                Run("wait 0.5");
+                Ahead(GameController.Instance.Carrots[0], 2);
+                Run("wait 1");
             }
             else
             {

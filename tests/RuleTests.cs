@@ -107,16 +107,16 @@ public class RuleTests
         game.Play();
         GameObject bull = GameController.Instance.Bulls[0];
 
+        game.PowerUp(2);
+        Launch.Ahead(bull, 1);
+        game.Run("wait 0.5");
+        Assert.False(BunnyController.Instance.IsDead);
+
         game.PowerUp(3);
         Launch.Ahead(bull, 5);
         game.Run("wait 1");
         Assert.True((bull.transform.position - BunnyController.Instance.transform.position).magnitude > 5.3f);
         Assert.Equal("Scary", SoundController.Instance.bullAudioSource.lastPlayed.name);
-
-        game.PowerUp(2);
-        Launch.Ahead(bull, 1);
-        game.Run("wait 0.5");
-        Assert.False(BunnyController.Instance.IsDead);
     }
 
     [Fact]
