@@ -126,9 +126,11 @@ public class JobTests
         using var game = new Launch();
         game.Play();
         GameObject bull = GameController.Instance.Bulls[0];
-        float before = (bull.transform.position - BunnyController.Instance.transform.position).magnitude;
+        Vector3 before = bull.transform.position;
+        Vector3 toBunny = BunnyController.Instance.transform.position - before;
         game.Run("wait 0.5");
-        Assert.True((bull.transform.position - BunnyController.Instance.transform.position).magnitude < before);
+        Vector3 moved = bull.transform.position - before;
+        Assert.True(moved.x * toBunny.x + moved.y * toBunny.y > 1);
 
         Launch.Ahead(bull, 1);
         game.Run("wait 0.5");
