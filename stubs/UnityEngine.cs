@@ -29,8 +29,6 @@ namespace UnityEngine
             Host.objects.Add(this);
         }
 
-        public bool activeSelf { get { return active; } }
-
         public bool activeInHierarchy
         {
             get { return active && (transform.parent == null || transform.parent.gameObject.activeInHierarchy); }
@@ -91,13 +89,6 @@ namespace UnityEngine
         public GameObject gameObject;
 
         public Transform transform { get { return gameObject.transform; } }
-
-        public string tag { get { return gameObject.tag; } }
-
-        public T GetComponent<T>()
-        {
-            return gameObject.GetComponent<T>();
-        }
     }
 
     public class Behaviour : Component
@@ -245,11 +236,6 @@ namespace UnityEngine
         }
 
         public static Color white { get { return new Color(1, 1, 1); } }
-
-        public override string ToString()
-        {
-            return FormattableString.Invariant($"RGBA({r:0.###}, {g:0.###}, {b:0.###}, {a:0.###})");
-        }
     }
 
     public struct Bounds
