@@ -29,7 +29,12 @@ public static class Program
         {
             case "tap":
                 // A button of the game calls UIController's public method of that name
-                MethodInfo button = typeof(UIController).GetMethod(words[1]);
+                MethodInfo button = typeof(UIController).GetMethod(words.Length > 1 ? words[1] : string.Empty);
+                if (button == null)
+                {
+                    Console.WriteLine("no button " + line.Substring(3).Trim());
+                    break;
+                }
                 try
                 {
                     button.Invoke(UIController.Instance, words.Length > 2 ? new object[] { int.Parse(words[2]) } : null);
