@@ -580,7 +580,7 @@ namespace UnityEngine
             get
             {
                 return Environment.GetEnvironmentVariable("OLEBUNNY_PREFS")
-                    ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData), "OleBunny", "playerprefs.txt");
+                    ?? Path.Combine(Environment.GetFolderPath(Environment.SpecialFolder.ApplicationData, Environment.SpecialFolderOption.Create), "OleBunny", "playerprefs.txt");
             }
         }
 

@@ -399,6 +399,10 @@ public class JobTests
         GamePreferences kept = GamePreferences.Instance;
         Assert.Equal((1, 1, 0, 0, 0, 5, 0), (kept.BestScore, kept.GamesPlayed, kept.Sound, kept.Music, kept.Tutorial, kept.BunnyEar, kept.Language));
         Assert.Contains("text bestScoreTexts[0] = BEST SCORE: 1", again.Show());
+        again.Run("tap OnClickPlay", "tap OnClickPlayNoRewards", "key Escape");
+        again.Die();
+        Assert.Equal(HealerBullBunnyController.Instance.bunnyFrontEars[5], Named<Image>(HealerBullBunnyController.Instance.bunny, "bunny-ear-front").sprite);
+        Assert.Equal(HealerBullBunnyController.Instance.bunnyBackEars[5], Named<Image>(HealerBullBunnyController.Instance.bunny, "bunny-ear-back").sprite);
     }
 
     private static string[] Playing(string screen)
