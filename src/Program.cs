@@ -30,9 +30,9 @@ public static class Program
             case "tap":
                 // A button of the game calls UIController's public method of that name
                 MethodInfo button = typeof(UIController).GetMethod(words.Length > 1 ? words[1] : string.Empty);
-                if (button == null)
+                if (button == null || button.GetParameters().Length != words.Length - 2)
                 {
-                    Console.WriteLine("no button " + line.Substring(3).Trim());
+                    Console.WriteLine("no button " + string.Join(" ", words.Skip(1)));
                     break;
                 }
                 try
@@ -44,12 +44,12 @@ public static class Program
                     ExceptionDispatchInfo.Capture(e.InnerException).Throw();
                 }
                 break;
-            case "key":
-                Host.Press(Enum.Parse<KeyCode>(words[1]));
+            case "key" when words.Length > 1 && Enum.TryParse(words[1], out KeyCode key):
+                Host.Press(key);
                 Host.Frame();
                 break;
-            case "wait":
-                for (int frames = (int)Math.Round(float.Parse(words[1], CultureInfo.InvariantCulture) / Time.deltaTime); frames > 0 && !Host.QuitRequested; frames--)
+            case "wait" when words.Length > 1 && float.TryParse(words[1], NumberStyles.Float, CultureInfo.InvariantCulture, out float seconds):
+                for (int frames = (int)Math.Round(seconds / Time.deltaTime); frames > 0 && !Host.QuitRequested; frames--)
                 {
                     Host.Frame();
                 }

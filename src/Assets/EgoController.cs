@@ -11,6 +11,6 @@ public class EgoController : MonoBehaviour
 
 		public string GetEgoText ()
 		{
-				return LanguageController.Instance.GetLanguageString (GameConstants.EGO_TEXT_PREFIX + Random.Range (0, GameConstants.EGO_TEXT_COUNT - 1));
+				return LanguageController.Instance.GetLanguageString (GameConstants.EGO_TEXT_PREFIX + Random.Range (0, GameConstants.EGO_TEXT_COUNT));
 		}
 }

@@ -453,7 +453,7 @@ public class GameController : MonoBehaviour
 	
 		public void RemovePreviousGameStatus ()
 		{
-				previousGameStatus.Remove (previousGameStatus.Last ());
+				previousGameStatus.RemoveAt (previousGameStatus.Count - 1);
 		}
 	
 		public int Score {

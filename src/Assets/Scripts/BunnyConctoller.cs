@@ -146,6 +146,10 @@ public class BunnyController : MonoBehaviour
             }
             else
             {
+                BodyColorAfterGround();
+
+                DefaultPowers();
+
                 if (!GameController.Instance.IsGameOverDistanceRose && animatorBunny.GetCurrentAnimatorStateInfo(0).IsName("End_Roll"))
                 {
                     Move();
@@ -154,10 +158,6 @@ public class BunnyController : MonoBehaviour
                 {
                     particleDust[0].gameObject.SetActive(false);
                 }
-
-                BodyColorAfterGround();
-
-                DefaultPowers();
 
                 if (isDeadTimer > 0)
                 {
@@ -980,6 +980,7 @@ public class BunnyController : MonoBehaviour
 
     public void DistanceOver()
     {
+        BodyColorAfterGround();
         DefaultPowers();
         animatorBunny.SetTrigger("isDistanceDie");        
         speed = 0;

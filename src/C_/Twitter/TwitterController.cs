@@ -15,14 +15,14 @@ public class TwitterController : MonoBehaviour
     //Función para compartir score en Twitter:
     public void ShareScore()
     {
-        string url = sharePath + LanguageController.Instance.GetLanguageString("twitter_share_score_status") + GameController.Instance.Score + LanguageController.Instance.GetLanguageString("twitter_share_score_status_end") + "! " + "\n" + LanguageController.Instance.GetLanguageString("twitter_share_score_action") + gameLink;
+        string url = sharePath + System.Uri.EscapeDataString(LanguageController.Instance.GetLanguageString("twitter_share_score_status") + GameController.Instance.Score + LanguageController.Instance.GetLanguageString("twitter_share_score_status_end") + "! " + "\n" + LanguageController.Instance.GetLanguageString("twitter_share_score_action") + gameLink);
         Application.OpenURL(url);
     }
 
     //Función para compartir info del juego en Twitter:
     public void ShareGame()
     {
-        string url = sharePath + LanguageController.Instance.GetLanguageString("twitter_share_game_action") + "\n" + LanguageController.Instance.GetLanguageString("twitter_share_game_download") + gameLink;
+        string url = sharePath + System.Uri.EscapeDataString(LanguageController.Instance.GetLanguageString("twitter_share_game_action") + "\n" + LanguageController.Instance.GetLanguageString("twitter_share_game_download") + gameLink);
         Application.OpenURL(url);
     }
 }

@@ -30,13 +30,16 @@ public class PlayServicesController : MonoBehaviour {
         if(checkStart) {
             if(GamePreferences.Instance.GooglePlayServicesLogIn == 1) {
                 PlayGamesPlatform.Instance.Authenticate((bool success) => {
-                    CheckAndUpdateBestScoreData();
+                    if(success) {
+                        CheckAndUpdateBestScoreData();
+                    }
                 });
             }
             checkStart = false;
         }
 
         if(checkActivation) {
+            checkActivation = false;
             PlayGamesPlatform.Instance.Authenticate((bool success) => {
                 if(success) {
                     CheckAndUpdateBestScoreData();
@@ -50,7 +53,6 @@ public class PlayServicesController : MonoBehaviour {
                     Social.ShowLeaderboardUI();
                     checkHighscore = false;
                 }
-                checkActivation = false;
             });            
         }
     }
