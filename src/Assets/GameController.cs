@@ -129,7 +129,7 @@ public class GameController : MonoBehaviour
 
 		void Init ()
 		{
-				gameStatus = 0;
+				gameStatus = global::GameStatus.MENU;
 				introPlayed = false;
 	
 				previousGameStatus = new List<int> ();

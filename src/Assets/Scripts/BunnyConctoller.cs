@@ -255,7 +255,7 @@ public class BunnyController : MonoBehaviour
 
                 else if (GameController.Instance.IsTutorial)
                 {
-                    if (GameController.Instance.TutorialStep == 7 && !GameController.Instance.IsTutorialBull)
+                    if (GameController.Instance.TutorialStep == GameConstants.TUTORIAL_STEP_GO_GET_THE_ROSE && !GameController.Instance.IsTutorialBull)
                     {
                         RoseController.Instance.Init(GameController.Instance.IsDoubleRoses);
 
@@ -270,7 +270,7 @@ public class BunnyController : MonoBehaviour
                         GameController.Instance.IsTutorialBull = true;
                         UIController.Instance.UpdateTutorialInGameTexts();
                     }
-                    else if (GameController.Instance.TutorialStep >= 7)
+                    else if (GameController.Instance.TutorialStep >= GameConstants.TUTORIAL_STEP_GO_GET_THE_ROSE)
                     {
                         RoseController.Instance.GenerateUniquePosition();
                         GameController.Instance.CheckDifficultyAndInitBulls();

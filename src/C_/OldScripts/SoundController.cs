@@ -63,7 +63,7 @@ public class SoundController : MonoBehaviour
     void Update()
     {
         //Control de sonidos en reproducción a la hora de pausar el juego pulsando "Back" del móvil o "Escape" (PC):
-        if (GameController.Instance.GameStatus < 1 || GameController.Instance.GameStatus > 2)
+        if (GameController.Instance.GameStatus < GameStatus.INTRO || GameController.Instance.GameStatus > GameStatus.GAME)
         {
             if (sceneAudioSource.isPlaying)
             {
@@ -101,7 +101,7 @@ public class SoundController : MonoBehaviour
                 isPowerUpPaused = true;
             }
 
-            if (GameController.Instance.GameStatus != 9)
+            if (GameController.Instance.GameStatus != GameStatus.REWARD)
             {
                 if (peopleAudioSource.isPlaying)
                 {

@@ -403,7 +403,7 @@ public class UIController : MonoBehaviour, IUI
     public void UpdatePowerUpTimerRect(bool active, float timeLeft, int maxTime)
     {
         powerUpTimerRect.gameObject.SetActive(active);
-        if(active) powerUpTimerRect.sizeDelta = new Vector2((timeLeft / maxTime) * 200f, 4f);
+        if(active) powerUpTimerRect.sizeDelta = new Vector2((timeLeft / maxTime) * PowerUpTimerController.WIDTH, PowerUpTimerController.HEIGHT);
     }
 	
     
@@ -793,7 +793,7 @@ public class UIController : MonoBehaviour, IUI
 	
 	public void ShowSkipIntroButton(bool show)
 	{
-		if(show && GamePreferences.Instance.FirstGame == 1)
+		if(show && GamePreferences.Instance.FirstGame == GameConstants.FIRST_GAME_OFF)
 			skipIntroButton.SetActive(true);
 		else
 			skipIntroButton.SetActive(false);
