@@ -5,7 +5,6 @@ using System.Linq;
 public class GameController : MonoBehaviour
 {
 		public static GameController Instance { get; set; }
-		public enum GameStatusEnum { ShowReward = global::GameStatus.REWARD }
 		int gameStatus;
 		List<int> previousGameStatus;
 

@@ -17,13 +17,13 @@ public class PowerUpTimerController : MonoBehaviour {
     private Vector2 size;
 
     public void Init() {
-        UIController.Instance.UpdatePowerUpTimerRect(false, (float)WIDTH, HEIGHT);
+        UIController.Instance.UpdatePowerUpTimerRect(false, WIDTH, HEIGHT);
         isCounting = false;
     }
 
     public void StartTimer(int time) {
         maxTime = time;
-        UIController.Instance.UpdatePowerUpTimerRect(true, (float)time, maxTime);
+        UIController.Instance.UpdatePowerUpTimerRect(true, time, maxTime);
         isCounting = true;
     }
 

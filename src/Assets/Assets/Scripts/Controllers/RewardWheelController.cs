@@ -24,7 +24,7 @@ public class RewardWheelController : MonoBehaviour {
     }
 
     private void Update() {
-        if(GameController.Instance.GameStatus == (int)GameController.GameStatusEnum.ShowReward && isTurn) {
+        if(GameController.Instance.GameStatus == GameStatus.REWARD && isTurn) {
             rewardWheel.transform.Rotate(0.0f, 0.0f, Time.deltaTime * speed);
 
             if(stopCounter > 0.0f) {
