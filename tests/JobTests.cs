@@ -6,7 +6,7 @@ using UnityEngine;
 using UnityEngine.UI;
 using Xunit;
 
-// One test for each job in JOBS.md, through the start as a player drives it
+// One test for each thing the game does, through the start as a player drives it
 public class JobTests
 {
     [Fact]
